@@ -36,19 +36,16 @@ namespace CommonFunc
             try
             {
                 XmlSerializer ser = new XmlSerializer(typeof(ConnectionConfig));
-                FileStream configStream = new FileStream(subName + "\\ConnectionConfig.Config", FileMode.Open, FileAccess.Read, FileShare.Read);
-                config = (ConnectionConfig)ser.Deserialize(configStream);
-                configStream.Close();
+                using (FileStream configStream = new FileStream(subName + "\\ConnectionConfig.Config", FileMode.Open, FileAccess.Read, FileShare.Read))
+                    config = (ConnectionConfig)ser.Deserialize(configStream);
 
             }
             catch (Exception)
             {
-                // The retry runs the same read once more. If the first attempt threw after opening
-                // the stream, that stream is left unclosed.
+                // The retry runs the same read once more.
                 XmlSerializer ser = new XmlSerializer(typeof(ConnectionConfig));
-                FileStream configStream = new FileStream(subName + "\\ConnectionConfig.Config", FileMode.Open, FileAccess.Read, FileShare.Read);
-                config = (ConnectionConfig)ser.Deserialize(configStream);
-                configStream.Close();
+                using (FileStream configStream = new FileStream(subName + "\\ConnectionConfig.Config", FileMode.Open, FileAccess.Read, FileShare.Read))
+                    config = (ConnectionConfig)ser.Deserialize(configStream);
             }
 
 
@@ -64,9 +61,8 @@ namespace CommonFunc
             // Needs a live request; outside one HttpContext.Current is null and the cache lookup
             // throws.
             System.Web.HttpContext context = System.Web.HttpContext.Current;
-            // One cache key is used for every relativePath, so the first path loaded wins until
-            // the file changes or the entry is evicted.
-            ConnectionConfig config = (ConnectionConfig)context.Cache["ConnectionConfig"];
+            // Each relativePath has its own cache entry.
+            ConnectionConfig config = (ConnectionConfig)context.Cache["ConnectionConfig" + relativePath];
 
             if (config == null)
             {
@@ -74,13 +70,12 @@ namespace CommonFunc
                 try
                 {
                     string xmlPath = context.Server.MapPath(relativePath + "/ConnectionConfig.Config");
-                    FileStream configStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    config = (ConnectionConfig)ser.Deserialize(configStream);
-                    configStream.Close();
+                    using (FileStream configStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        config = (ConnectionConfig)ser.Deserialize(configStream);
 
                     // The file dependency evicts the entry as soon as the XML file is edited, so
                     // the next call reloads it.
-                    context.Cache.Insert("ConnectionConfig", config, new System.Web.Caching.CacheDependency(xmlPath));
+                    context.Cache.Insert("ConnectionConfig" + relativePath, config, new System.Web.Caching.CacheDependency(xmlPath));
                 }
                 catch (FileNotFoundException)
                 {
@@ -101,6 +96,7 @@ namespace CommonFunc
         {
             System.Web.HttpContext context = System.Web.HttpContext.Current;
             XmlSerializer ser = new XmlSerializer(typeof(ConnectionConfig));
+            string cacheKey = "ConnectionConfig" + subName;
             try
             {
 
@@ -124,12 +120,12 @@ namespace CommonFunc
                     xmlPath += "ConnectionConfig.Config";
                     deep++;
                 }
-                FileStream configStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                ConnectionConfig config = (ConnectionConfig)ser.Deserialize(configStream);
-                configStream.Close();
+                ConnectionConfig config;
+                using (FileStream configStream = new FileStream(xmlPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    config = (ConnectionConfig)ser.Deserialize(configStream);
 
                 // Any failure is swallowed and the existing cache entry is left as it was.
-                context.Cache.Insert("ConnectionConfig", config, new System.Web.Caching.CacheDependency(xmlPath));
+                context.Cache.Insert(cacheKey, config, new System.Web.Caching.CacheDependency(xmlPath));
             }
             catch (Exception)
             {

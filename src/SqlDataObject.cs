@@ -15,8 +15,7 @@ namespace CommonFunc
         /// <returns></returns>
         public static SqlConnection GetSqlConnection(string path)
         {
-            // Goes through the request-scoped, cached loader, so it needs an HttpContext and
-            // shares its single cache key.
+            // Goes through the request-scoped, cached loader, so it needs an HttpContext.
             ConnectionConfig config = DatabaseConfig.GetSettings(path);
             return new SqlConnection(DESProvider.DecryptString(config.SqlConnectionString));
         }

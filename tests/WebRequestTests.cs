@@ -13,21 +13,31 @@ namespace CommonFunc.Tests
     {
         public string[] Run()
         {
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("page", "", new StringWriter()));
-            string missing = DatabaseConfig.GetSettings("missing").MySqlConnectionString;
-            string sample = DatabaseConfig.GetSettings().MySqlConnectionString;
-            string connection = SqlDataObject.GetSqlConnection("config").ConnectionString;
-            DatabaseConfig.UpdateCache("other");
-            string other = DatabaseConfig.GetSettings().MySqlConnectionString;
+            HttpContext.Current = new HttpContext(new SubfolderRequest());
+            DatabaseConfig.UpdateCache();
             DatabaseConfig.UpdateCache("nowhere");
-            return new[] { missing, sample, connection, other, DatabaseConfig.GetSettings().MySqlConnectionString };
+            string sample = DatabaseConfig.GetSettings().MySqlConnectionString;
+            string missing = DatabaseConfig.GetSettings("../missing").MySqlConnectionString;
+            string other = DatabaseConfig.GetSettings("../other").MySqlConnectionString;
+            string connection = SqlDataObject.GetSqlConnection("../config").ConnectionString;
+            return new[] { sample, missing, other, connection };
         }
+    }
+
+    /// <summary>
+    /// A request for a page in a subfolder, which has no config folder of its own.
+    /// </summary>
+    public class SubfolderRequest : SimpleWorkerRequest
+    {
+        public SubfolderRequest() : base("page", "", new StringWriter()) { }
+
+        public override string GetFilePath() { return "/sub/page"; }
     }
 
     public class WebRequestTests
     {
         [Fact]
-        public void GetSettingsCachesTheConfigAndUpdateCacheReplacesIt()
+        public void UpdateCacheFillsTheCacheAndGetSettingsKeepsEachPathApart()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(root, "bin"));
@@ -40,7 +50,7 @@ namespace CommonFunc.Tests
 
             Page page = (Page)ApplicationHost.CreateApplicationHost(typeof(Page), "/", root);
 
-            Assert.Equal(new[] { null, LocalConfigTests.MySqlStored, LocalConfigTests.SqlPlain, "other", "other" }, page.Run());
+            Assert.Equal(new[] { LocalConfigTests.MySqlStored, null, "other", LocalConfigTests.SqlPlain }, page.Run());
         }
     }
 }
