@@ -54,7 +54,7 @@ namespace CommonFunc
         /// <summary>
         /// 手动改相对路径 获得ConnectionConfig.Config
         /// 仅限com的管理端使用
-        /// /// </summary>
+        /// </summary>
         /// <returns></returns>
         public static ConnectionConfig GetSettings(string relativePath)
         {
